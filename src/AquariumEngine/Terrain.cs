@@ -1,5 +1,4 @@
 using UnityEngine;
-using KMath;
 
 using Random = UnityEngine.Random;
 

@@ -1,13 +1,8 @@
 using UnityEngine;
 using CalbeVio.Singleton;
 using CalbeVio.Target;
-using CalbeVio.Ads.General;
-using CalbeVio.Utils;
 using N = CalbeVio.Ads.Native;
-using E = CalbeVio.Ads.Extended;
 using CalbeVio.Logging;
-using CalbeVio.Extensions;
-using CalbeVio.Input;
 using CalbeVio.Threading;
 
 namespace CalbeVio.Ads.Native

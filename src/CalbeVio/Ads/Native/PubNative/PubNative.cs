@@ -1,7 +1,6 @@
 using CalbeVio.Infrastructure;
 using CalbeVio.Network;
 using CalbeVio.Target;
-using CalbeVio.Utils;
 using UnityEngine;
 using System.Collections.Generic;
 using MiniJSON;
@@ -10,7 +9,6 @@ using L = CalbeVio.Logging.Logging;
 using T = CalbeVio.Target;
 using CalbeVio.Singleton;
 using CalbeVio.Threading;
-using CalbeVio.Extensions;
 
 namespace CalbeVio.Ads.Native.PubNative
 {

@@ -1,13 +1,9 @@
 using UnityEngine;
 using N = CalbeVio.Ads.Native;
 using T = CalbeVio.Target;
-using U = CalbeVio.Utils;
 using CalbeVio.Singleton;
 using L = CalbeVio.Logging.Logging;
 using CalbeVio.Threading;
-using CalbeVio.Ads.General;
-using CalbeVio.Ads.Extended;
-using P = CalbeVio.Utils.PlayerPrefsUtils;
 
 namespace CalbeVio.Ads.Native.PubNative
 {

@@ -1,0 +1,11 @@
+using System;
+
+namespace Example
+{
+    public static class Program
+    {
+        public static void Main()
+        {
+        }
+    }
+}
