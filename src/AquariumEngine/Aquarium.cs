@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using CalbeVio;
 
@@ -9,7 +10,7 @@ namespace AquariumEngine
     public class Aquarium : MonoBehaviour
     {
         public static Aquarium currentAquarium;
-        private int _layer;
+        private readonly Dictionary<GameObject, int> _layers = new Dictionary<GameObject, int>();
 
         void Awake()
         {
@@ -18,15 +19,30 @@ namespace AquariumEngine
 
         /// <summary>
         /// While on, the aquarium's objects are on the layer the shadow camera renders; off puts
-        /// them back on the aquarium's own layer.
+        /// each of them back on its own layer.
         /// </summary>
         public void PrepareShadowCreation(bool on)
         {
             if (on)
             {
-                _layer = gameObject.layer;
+                _layers.Clear();
+                Remember(transform);
+                gameObject.SetLayerRecursively(ShadowMapGenerator.layer);
+                return;
             }
-            gameObject.SetLayerRecursively(on ? ShadowMapGenerator.layer : _layer);
+            foreach (KeyValuePair<GameObject, int> entry in _layers)
+            {
+                entry.Key.layer = entry.Value;
+            }
+        }
+
+        private void Remember(Transform t)
+        {
+            _layers[t.gameObject] = t.gameObject.layer;
+            foreach (Transform child in t)
+            {
+                Remember(child);
+            }
         }
     }
 

@@ -8,8 +8,9 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name;
         internal bool destroyed;
+
+        public virtual string name { get; set; }
 
         /// <summary>
         /// Unity's check: false for null and for an object the host has destroyed.
@@ -130,6 +131,12 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+
+        public override string name
+        {
+            get { return gameObject.name; }
+            set { gameObject.name = value; }
+        }
 
         public Transform transform
         {
