@@ -37,11 +37,13 @@ namespace AquariumEngine
             {
                 // Recreates the GPU surface if it was lost. The size is read from textureSize, so
                 // StartComputeShadowMapTex must set that before first use; a later size change
-                // does not resize an existing texture.
-                if (__renderTexture == null)
+                // replaces the texture and points the camera at the new one.
+                if (__renderTexture == null || __renderTexture.width != textureSize)
                 {
+                    if (__renderTexture != null) __renderTexture.Release();
                     __renderTexture = new RenderTexture(textureSize, textureSize, 0, RenderTextureFormat.ARGB32);
                     __renderTexture.Create();
+                    if (renderCamera) renderCamera.targetTexture = __renderTexture;
                 }
                 else if (!__renderTexture.IsCreated())
                 {
@@ -53,7 +55,7 @@ namespace AquariumEngine
 
         static void __init()
         {
-            // The camera is built only once. Later calls reuse it and its texture.
+            // The camera is built only once. Later calls reuse it.
             if (renderCamera) return;
             GameObject rGO = GameObject.Instantiate<GameObject>(GameManager.Instance.ShadowCameraPrefab);
             rGO.transform.SetParent(ParentGO.transform, false);

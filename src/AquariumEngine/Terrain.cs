@@ -129,8 +129,8 @@ namespace AquariumEngine
             }
             else
             {
-                float deltaX = dx / Mathf.Abs((float)dz);
-                float deltaH = (trg.y - src.y) / Mathf.Abs(dz);
+                float deltaX = dx / Mathf.Max(1f, Mathf.Abs((float)dz));
+                float deltaH = (trg.y - src.y) / Mathf.Max(1, Mathf.Abs(dz));
 
                 if (dz > 0)
                 {

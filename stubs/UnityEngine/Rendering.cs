@@ -86,6 +86,11 @@ namespace UnityEngine
         {
         }
 
+        public void Release()
+        {
+            pixels = null;
+        }
+
         internal void Clear(Color color)
         {
             for (int i = 0; i < pixels.Length; i++)
