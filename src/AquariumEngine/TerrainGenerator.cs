@@ -62,14 +62,14 @@ namespace AquariumEngine
         {
             float xPos1 = h_0 + pos.x * hd_0_2;
             float xPos2 = h_1 + pos.x * hd_1_3;
-            return xPos2 * pos.y + xPos1 * (1 - pos.y); ;
+            return xPos2 * pos.y + xPos1 * (1 - pos.y);
         }
 
         public float getColor(Vector2 pos)
         {
             float xPos1 = c_0 + pos.x * cd_0_2;
             float xPos2 = c_1 + pos.x * cd_1_3;
-            return xPos2 * pos.y + xPos1 * (1 - pos.y); ;
+            return xPos2 * pos.y + xPos1 * (1 - pos.y);
         }
 
         /// <summary>
