@@ -18,7 +18,7 @@ namespace CalbeVio
         /// </summary>
         public static int ticksPerSecond = 10000000;
         public static int ticksPerMinute = ticksPerSecond * 60;
-        static long st = 0;
+        static long systemTicks = 0;
 
         /// <summary>
         /// Rotates a 2D point taken as (x, z) about the Y axis by yAngle degrees; for example (1,
@@ -91,8 +91,8 @@ namespace CalbeVio
         /// </summary>
         public static void getAngles(Vector3 dirVec, out float x, out float y)
         {
-            x = Mathf.Atan2(dirVec.y, Mathf.Sqrt(dirVec.x * dirVec.x + dirVec.z * dirVec.z)) * 57.29578F;
-            y = Mathf.Atan2(-dirVec.x, -dirVec.z) * 57.29578F;
+            x = Mathf.Atan2(dirVec.y, Mathf.Sqrt(dirVec.x * dirVec.x + dirVec.z * dirVec.z)) * Mathf.Rad2Deg;
+            y = Mathf.Atan2(-dirVec.x, -dirVec.z) * Mathf.Rad2Deg;
         }
 
         public static void getAnglesRad(Vector3 dirVec, out float x, out float y)
@@ -358,12 +358,12 @@ namespace CalbeVio
         /// </summary>
         public static void Updatesystemticks()
         {
-            st = DateTime.Now.Ticks;
+            systemTicks = DateTime.Now.Ticks;
         }
 
         public static long GetSystemTicks()
         {
-            return st;
+            return systemTicks;
         }
 
         /// <summary>
