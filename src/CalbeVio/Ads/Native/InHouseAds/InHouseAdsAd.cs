@@ -59,9 +59,7 @@ namespace CalbeVio.Ads.Native.InHouseAds
 
             // On Android the value is checked as a package id, on iOS as a URL scheme, which is
             // why it is kept apart from AppId.
-            bool isInstalled = ForeignAppHelper.IsAppInstalled(AppIdForAndroidAndUrlSchemeForIOS);
-
-            return isInstalled;
+            return ForeignAppHelper.IsAppInstalled(AppIdForAndroidAndUrlSchemeForIOS);
         }
 
         private InHouseAdsSingleton GetInHouseAds()
@@ -101,8 +99,7 @@ namespace CalbeVio.Ads.Native.InHouseAds
 
         public static InHouseAdsAd Create(N.NativeSettings settings, string title, string description, string cta, Sprite icon, Sprite interstitial, Sprite banner, string appId, string appIdForAndroidAndUrlSchemeForIOS, bool isIAP, System.Action clickAction)
         {
-            InHouseAdsAd ad = new InHouseAdsAd(settings, title, description, cta, icon, interstitial, banner, appId, appIdForAndroidAndUrlSchemeForIOS, isIAP, clickAction);
-            return ad;
+            return new InHouseAdsAd(settings, title, description, cta, icon, interstitial, banner, appId, appIdForAndroidAndUrlSchemeForIOS, isIAP, clickAction);
         }
 
         public override string ToString()
