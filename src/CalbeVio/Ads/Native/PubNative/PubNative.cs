@@ -156,7 +156,7 @@ namespace CalbeVio.Ads.Native.PubNative
 
             // The last slot takes the optional parameters, each already led by an ampersand, for
             // example "&no_user_id=1&device_type=phone".
-            string request = string.Format(
+            return string.Format(
                 REQUEST_TEMPLATE,
                 NetworkingHelper.EncodeUrl(appToken),
                 NetworkingHelper.EncodeUrl(bundleId),
@@ -168,8 +168,6 @@ namespace CalbeVio.Ads.Native.PubNative
                 Settings.PubNativeSettings.AdCount,
                 adId
             );
-
-            return request;
         }
 
         /// <summary>
@@ -247,14 +245,14 @@ namespace CalbeVio.Ads.Native.PubNative
                     Singleton<ThreadingHandler>.Instance.QueueOnMainThread(CacheNativeInternal, Settings.PubNativeSettings.RecacheAdsInSeconds);
                 }
             }
-            catch (System.Exception o_O)
+            catch (System.Exception exception)
             {
                 if (L.IsDebugging)
                 {
-                    L.Log(this, "HandleNativeResponse: " + o_O.Message);
+                    L.Log(this, "HandleNativeResponse: " + exception.Message);
                 }
 
-                Debug.LogException(o_O);
+                Debug.LogException(exception);
                 Singleton<ThreadingHandler>.Instance.QueueOnMainThread(CacheNativeInternal, Settings.PubNativeSettings.AdReloadWhenErrorInSeconds);
             }
         }
